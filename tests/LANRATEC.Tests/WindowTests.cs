@@ -1,0 +1,100 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Gtk;
+using Xunit;
+
+namespace LANRATEC.Tests
+{
+	// The window as MainClass opens it, driven through its own buttons and tabs.
+	public class WindowTests
+	{
+		[Fact]
+		public void StartShowsTheTrainingGridAndTheReadyMessage ()
+		{
+			MainWindow window = Gui.NewWindow ();
+			Gdk.Pixbuf[] icons = Gui.Field<Gdk.Pixbuf[]> (window, "iconList");
+			Image[,] grid = Gui.Field<Image[,]> (window, "worldImagesMatrixTrain");
+			Notebook tabs = Gui.Field<Notebook> (window, "notebook1");
+
+			Assert.Equal ("Andy está pronto para ser treinado", Gui.Text (window, "txtOut"));
+			Assert.Equal (new[] { "Treinar", "Usar agente" }, tabs.Children.Select (page => tabs.GetTabLabelText (page)));
+			Assert.True (Gui.Field<Button> (window, "btnSave").Visible && Gui.Field<Button> (window, "btnOpen").Visible);
+			for (int i = 0; i < 3; i++)
+				for (int j = 0; j < 3; j++)
+					Assert.Same (icons [i == 1 && j == 1 ? 4 : 0], grid [i, j].Pixbuf);
+			window.Destroy ();
+		}
+
+		[Fact]
+		public void StartTrainsTwentyEpochs ()
+		{
+			MainWindow window = Gui.NewWindow ();
+			Gui.Field<Entry> (window, "txtNumTrials").Text = "10";
+			Gui.Field<Button> (window, "btnStartTrain").Click ();
+
+			Assert.True (Gui.Pump (() => Gui.Text (window, "txtOut").StartsWith ("Epoca 20/20"), 20000));
+			string[] lines = Gui.Text (window, "txtOut").Split ('\n');
+			Assert.Equal (20, lines.Count (line => Regex.IsMatch (line, @"^Epoca \d+/20, Andy obtive \d+ corretas de um total de 10 amostras \(\d+%\)$")));
+			window.Destroy ();
+		}
+
+		[Fact]
+		public void VerResultadoShowsTheReport ()
+		{
+			MainWindow window = Gui.NewWindow ();
+			Gui.Field<Button> (window, "button1").Click ();
+
+			Assert.Equal ("======================\nReporting Results:\n======================\n" +
+				"At the end of the task, Andy had learned the following rules:", Gui.Text (window, "txtOut"));
+			window.Destroy ();
+		}
+
+		[Fact]
+		public void UsarAgenteBuildsTheWorldAndTicksMakeTheAgentAct ()
+		{
+			MainWindow window = Gui.NewWindow ();
+			Notebook tabs = Gui.Field<Notebook> (window, "notebook1");
+			tabs.CurrentPage = 1;
+			int[,] world = Gui.Field<int[,]> (window, "worldMatrix");
+			int[] cells = world.Cast<int> ().ToArray ();
+
+			for (int i = 0; i < 15; i++)
+				Assert.True (world [0, i] == 3 && world [14, i] == 3 && world [i, 0] == 3 && world [i, 14] == 3);
+			Assert.True (Enumerable.Range (4, 6).All (y => world [9, y] == 3) && world [4, 5] == 3 && world [5, 5] == 3);
+			Assert.Equal (new[] { 3, 3, 1 }, new[] { 1, 2, 4 }.Select (element => cells.Count (cell => cell == element)));
+
+			Gui.Field<Button> (window, "btnStartSim").Click ();
+			Assert.True (Gui.Pump (() => Gui.Text (window, "txtSimResult").Length > 0, 5000));
+			Gui.Field<Button> (window, "btnStopSim").Click ();
+			Assert.Matches (@"^Entrada: ([0-4],){8}\nAndy was (correct|wrong) \((Move To|Clean on|Pour Water on) [0-7] \)", Gui.Text (window, "txtSimResult"));
+			System.Drawing.Point robot = Gui.Field<System.Drawing.Point> (window, "agentPosi");
+			Assert.True (Gui.Pump (() => Gui.Field<Image[,]> (window, "worldImagesMatrix") [robot.X, robot.Y].Pixbuf == Gui.Field<Gdk.Pixbuf[]> (window, "iconList") [4], 1000));
+
+			tabs.CurrentPage = 0;
+			Assert.True (Gui.Field<bool> (window, "isTrainning"));
+			window.Destroy ();
+		}
+
+		[Fact]
+		public void ClosingEndsARunningTrainingAndQuits ()
+		{
+			MainWindow window = Gui.NewWindow ();
+			Gui.Field<Button> (window, "btnStartTrain").Click ();
+			GLib.Timeout.Add (300, () => {
+				window.ProcessEvent (Gdk.EventHelper.New (Gdk.EventType.Delete));
+				return false;
+			});
+			uint guard = GLib.Timeout.Add (20000, () => {
+				Application.Quit ();
+				return false;
+			});
+			Application.Run ();
+
+			Assert.True (GLib.Source.Remove (guard));
+			Thread training = Gui.Field<Thread> (window, "trainThread");
+			Assert.True (training.Join (5000) && (training.ThreadState & (ThreadState.Aborted | ThreadState.AbortRequested)) != 0);
+			window.Destroy ();
+		}
+	}
+}
