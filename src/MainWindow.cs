@@ -22,7 +22,7 @@ public partial class MainWindow: Gtk.Window
 	/// </summary>
 	const int timerInterval = 500;
 	/// <summary>
-	/// Number of training epochs; each epoch runs numTrials + 1 samples.
+	/// Number of training epochs; each epoch runs numTrials samples.
 	/// </summary>
 	const int numTimes = 20;
 	
@@ -176,7 +176,7 @@ public partial class MainWindow: Gtk.Window
 		
 		ResetWorld();
 		
-		// A Thread can be started only once, so this instance supports only one training run.
+		// Each Start makes a thread of its own; this one lets Stop and closing find a thread before any Start.
 		trainThread = new Thread(new ThreadStart(Train));
 		
 		Andy = new Agente();
@@ -562,13 +562,14 @@ public partial class MainWindow: Gtk.Window
 	{
 		for(int i = 0; i < numTimes; i++) //Number of times
 		{
-			for(int j = 0; j <= numTrials; j++) //Number of trials
+			for(int j = 0; j < numTrials; j++) //Number of trials
 			{
-				// j reaches numTrials, so the last sample of each epoch shows 100%.
-				progress = (int)(((double)j/numTrials)*100);
+				// The label counts the samples run so far, so the last sample of each epoch shows 100%.
+				progress = (int)(((double)(j+1)/numTrials)*100);
+				string tick = "Tick # " + (j+1).ToString() + " ( " + progress.ToString() + " % )";
 				
 				Application.Invoke (delegate {
-					lblNumTicksTrain.Text =  "Tick # " + j.ToString() + " ( " + progress.ToString() + " % )";
+					lblNumTicksTrain.Text =  tick;
 				});
 				//Clear the trainning world
 				for(uint k = 0; k < 3; k++)
@@ -607,8 +608,7 @@ public partial class MainWindow: Gtk.Window
 				}
 			}
 
-			// The accuracy divides by numTrials, while numTrials + 1 samples were run. For
-			// example, 90 correct out of 100 shows as 90%.
+			// For example, 90 correct out of 100 shows as 90%.
 			string output = "Epoca " + (i+1) + "/" + numTimes + ", " + 
 				"Andy obtive " + Andy.CorrectCounter + " corretas de um total de " + numTrials +
 				" amostras (" + (int)Math.Round(((double)Andy.CorrectCounter/numTrials)*100) + "%)";
@@ -804,8 +804,7 @@ public partial class MainWindow: Gtk.Window
     }
 
 	/// <summary>
-	/// Throws if the trial count text is not an integer. A second click after a run also fails,
-	/// because a Thread can be started only once.
+	/// Throws if the trial count text is not an integer.
 	/// </summary>
 	protected void OnBtnStartTrainClicked (object sender, EventArgs e)
 	{
@@ -819,6 +818,7 @@ public partial class MainWindow: Gtk.Window
 
 		buffer.Text = "Trainning Andy...";
 
+		trainThread = new Thread(new ThreadStart(Train));
 		trainThread.Start();
 	}
 	

@@ -26,16 +26,24 @@ namespace LANRATEC.Tests
 			window.Destroy ();
 		}
 
+		// Each of the 20 epoch lines counts exactly the 10 trials; a second Start after a finished run trains again.
 		[Fact]
-		public void StartTrainsTwentyEpochs ()
+		public void StartTrainsTwentyEpochsEachTime ()
 		{
 			MainWindow window = Gui.NewWindow ();
 			Gui.Field<Entry> (window, "txtNumTrials").Text = "10";
-			Gui.Field<Button> (window, "btnStartTrain").Click ();
 
-			Assert.True (Gui.Pump (() => Gui.Text (window, "txtOut").StartsWith ("Epoca 20/20"), 20000));
-			string[] lines = Gui.Text (window, "txtOut").Split ('\n');
-			Assert.Equal (20, lines.Count (line => Regex.IsMatch (line, @"^Epoca \d+/20, Andy obtive \d+ corretas de um total de 10 amostras \(\d+%\)$")));
+			for (int run = 0; run < 2; run++) {
+				Gui.Field<Button> (window, "btnStartTrain").Click ();
+				Assert.Equal ("Trainning Andy...", Gui.Text (window, "txtOut"));
+				Assert.True (Gui.Pump (() => Gui.Text (window, "txtOut").StartsWith ("Epoca 20/20"), 20000));
+				Gui.Pump (() => false, 200);
+
+				MatchCollection lines = Regex.Matches (Gui.Text (window, "txtOut"), @"^Epoca \d+/20, Andy obtive (\d+) corretas de um total de 10 amostras \((\d+)%\)$", RegexOptions.Multiline);
+				Assert.Equal (20, lines.Count);
+				Assert.All (lines.Cast<Match> (), line => Assert.True (int.Parse (line.Groups [1].Value) <= 10 && int.Parse (line.Groups [2].Value) <= 100));
+				Assert.Equal ("Tick # 10 ( 100 % )", Gui.Field<Label> (window, "lblNumTicksTrain").Text);
+			}
 			window.Destroy ();
 		}
 
