@@ -3,7 +3,9 @@ using Gtk;
 using Clarion;
 using Clarion.Framework;
 using Clarion.Framework.Core;
+using Clarion.Plugins;
 using System;
+using System.IO;
 
 namespace LANRATEC
 {
@@ -15,6 +17,8 @@ namespace LANRATEC
 	{
 		//declarações iniciais
 		private const int numElementos = 4;
+		// Save writes the agent to this file in the working directory, and Open reads it back.
+		private const string agentFile = "Andy.agent";
 
 		private Agent Andy;
 
@@ -573,13 +577,17 @@ namespace LANRATEC
 
 		public void SaveAgent ()
 		{
-
+			SerializationPlugin.Serialize ( Andy, agentFile );
 		}
 
 		public bool LoadAgent ()
 		{
+			if ( !File.Exists ( agentFile ) )
+				return false;
 
-			return false;
+			SerializationPlugin.DeserializeWorldObject ( agentFile, out Andy );
+
+			return true;
 		}
 
 

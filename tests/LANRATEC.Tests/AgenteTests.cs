@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -61,6 +62,30 @@ namespace LANRATEC.Tests
 			Assert.True (epochs [0] < 60 && epochs [19] > 90, string.Join (" ", epochs));
 			agent.ResetAgent ();
 			Assert.True (Epoch (agent, 300, random) < 60);
+		}
+
+		// Save writes the agent; Open with no file leaves it as it was; a new Agente that opens the file is the saved one.
+		[Fact]
+		public void SaveAndOpenKeepTheTrainedAgent ()
+		{
+			Agente trained = new Agente ();
+			Random random = new Random (3);
+			for (int i = 0; i < 20; i++)
+				Epoch (trained, 3000, random);
+			trained.SaveAgent ();
+			byte[] saved = File.ReadAllBytes ("Andy.agent");
+			File.Delete ("Andy.agent");
+			Assert.False (trained.LoadAgent ());
+			trained.SaveAgent ();
+			Assert.Equal (saved, File.ReadAllBytes ("Andy.agent"));
+
+			Agente opened = new Agente ();
+			Assert.True (opened.LoadAgent ());
+			File.Delete ("Andy.agent");
+			opened.SaveAgent ();
+			Assert.Equal (saved, File.ReadAllBytes ("Andy.agent"));
+			Assert.True (Epoch (opened, 300, random) > 80);
+			File.Delete ("Andy.agent");
 		}
 	}
 }
