@@ -818,7 +818,11 @@ public partial class MainWindow: Gtk.Window
 
 		buffer.Text = "Trainning Andy...";
 
-		trainThread = new Thread(new ThreadStart(Train));
+		// Stop and closing abort this thread. The abort ends here: one left unhandled can crash Mono as
+		// the thread exits (seen on Arm).
+		trainThread = new Thread(delegate() {
+			try { Train(); } catch(ThreadAbortException) { Thread.ResetAbort(); }
+		});
 		trainThread.Start();
 	}
 	

@@ -9,6 +9,14 @@ namespace LANRATEC.Tests
 	// The window as MainClass opens it, driven through its own buttons and tabs.
 	public class WindowTests
 	{
+		// The training thread has ended before its last epoch.
+		static bool TrainingEndedEarly (MainWindow window)
+		{
+			bool ended = Gui.Field<Thread> (window, "trainThread").Join (5000);
+			Gui.Pump (() => false, 100);
+			return ended && !Gui.Text (window, "txtOut").Contains ("Epoca 20/20");
+		}
+
 		[Fact]
 		public void StartShowsTheTrainingGridAndTheReadyMessage ()
 		{
@@ -44,6 +52,20 @@ namespace LANRATEC.Tests
 				Assert.All (lines.Cast<Match> (), line => Assert.True (int.Parse (line.Groups [1].Value) <= 10 && int.Parse (line.Groups [2].Value) <= 100));
 				Assert.Equal ("Tick # 10 ( 100 % )", Gui.Field<Label> (window, "lblNumTicksTrain").Text);
 			}
+			window.Destroy ();
+		}
+
+		[Fact]
+		public void StopEndsARunningTraining ()
+		{
+			MainWindow window = Gui.NewWindow ();
+			Gui.Field<Button> (window, "btnStartTrain").Click ();
+			Gui.Pump (() => false, 300);
+			Gui.Field<Button> (window, "btnStopTrain").Click ();
+
+			Assert.True (TrainingEndedEarly (window));
+			Assert.True (Gui.Field<Entry> (window, "txtNumTrials").IsEditable);
+			Assert.False (Gui.Field<Button> (window, "btnStartTrain").Visible);
 			window.Destroy ();
 		}
 
@@ -100,8 +122,7 @@ namespace LANRATEC.Tests
 			Application.Run ();
 
 			Assert.True (GLib.Source.Remove (guard));
-			Thread training = Gui.Field<Thread> (window, "trainThread");
-			Assert.True (training.Join (5000) && (training.ThreadState & (ThreadState.Aborted | ThreadState.AbortRequested)) != 0);
+			Assert.True (TrainingEndedEarly (window));
 			window.Destroy ();
 		}
 	}
