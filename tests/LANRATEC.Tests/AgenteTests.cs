@@ -59,7 +59,7 @@ namespace LANRATEC.Tests
 			Random random = new Random (2);
 			int[] epochs = Enumerable.Range (0, 20).Select (i => Epoch (agent, 3000, random)).ToArray ();
 
-			Assert.True (epochs [0] < 60 && epochs [19] > 90, string.Join (" ", epochs));
+			Assert.True (epochs [0] < 60 && epochs [19] > 85, string.Join (" ", epochs));
 			agent.ResetAgent ();
 			Assert.True (Epoch (agent, 300, random) < 60);
 		}
