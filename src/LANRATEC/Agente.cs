@@ -95,13 +95,11 @@ namespace LANRATEC
 			//configurando o agente com os parametros e conceitos necessarios
 			var ds = AgentInitializer.InitializeImplicitDecisionNetwork<SimplifiedQBPNetwork> ( Andy, SimplifiedQBPNetwork.Factory );
 
-			// Registers all 32 cell/element pairs as network inputs; each pair is added twice in a
-			// row.
+			// Registers all 32 cell/element pairs as network inputs, each pair once.
 			for ( int i = 0; i < 8; i++ )
 			{
 				for ( int j = 0; j < numElementos; j++ )
 				{
-					ds.Input.Add ( dvMatrix [j, i], 0 );
 					ds.Input.Add ( dvMatrix [j, i], 0 );
 				}
 			}
