@@ -28,7 +28,7 @@ namespace LANRATEC.Tests
 		{
 			Stopwatch clock = Stopwatch.StartNew ();
 			while (!condition () && clock.ElapsedMilliseconds < milliseconds) {
-				while (Application.EventsPending ())
+				while (Application.EventsPending () && clock.ElapsedMilliseconds < milliseconds)
 					Application.RunIteration ();
 				System.Threading.Thread.Sleep (5);
 			}
