@@ -3,6 +3,7 @@ using System.Drawing;
 using Gtk;
 using System.Timers;
 using System.Threading;
+using System.Linq;
 using LANRATEC;
 
 public partial class MainWindow: Gtk.Window
@@ -635,8 +636,8 @@ public partial class MainWindow: Gtk.Window
 			lblNumTicksSim.Text = "Tick # " + numTotalTicks.ToString();
 		});
 		
-		//indicate when to put dirt onto the world
-		if(numTicksDirt == 4)
+		//indicate when to put dirt onto the world; with no empty cell left it waits for one
+		if(numTicksDirt >= 4 && worldMatrix.Cast<int>().Contains((int)Elements.Empty))
 		{
 			int px = 0;
 			int py = 0;
@@ -652,8 +653,8 @@ public partial class MainWindow: Gtk.Window
 			numTicksDirt = 0;
 		}
 		
-		//indicate when to put fire onto the world
-		if(numTicksFire == 8)
+		//indicate when to put fire onto the world; with no empty cell left it waits for one
+		if(numTicksFire >= 8 && worldMatrix.Cast<int>().Contains((int)Elements.Empty))
 		{
 			int px = 0;
 			int py = 0;

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Gtk;
@@ -100,6 +101,16 @@ namespace LANRATEC.Tests
 			Assert.Matches (@"^Entrada: ([0-4],){8}\nAndy was (correct|wrong) \((Move To|Clean on|Pour Water on) [0-7] \)", Gui.Text (window, "txtSimResult"));
 			System.Drawing.Point robot = Gui.Field<System.Drawing.Point> (window, "agentPosi");
 			Assert.True (Gui.Pump (() => Gui.Field<Image[,]> (window, "worldImagesMatrix") [robot.X, robot.Y].Pixbuf == Gui.Field<Gdk.Pixbuf[]> (window, "iconList") [4], 1000));
+
+			// With no empty cell left, the tick that is due to add dirt and fire still ends.
+			for (int x = 0; x < 15; x++)
+				for (int y = 0; y < 15; y++)
+					world [x, y] = world [x, y] == 0 ? 3 : world [x, y];
+			typeof (MainWindow).GetField ("numTicksDirt", BindingFlags.NonPublic | BindingFlags.Instance).SetValue (window, 3);
+			typeof (MainWindow).GetField ("numTicksFire", BindingFlags.NonPublic | BindingFlags.Instance).SetValue (window, 7);
+			Thread tick = new Thread (() => typeof (MainWindow).GetMethod ("Simutale", BindingFlags.NonPublic | BindingFlags.Instance).Invoke (window, null)) { IsBackground = true };
+			tick.Start ();
+			Assert.True (tick.Join (5000));
 
 			tabs.CurrentPage = 0;
 			Assert.True (Gui.Field<bool> (window, "isTrainning"));
