@@ -805,10 +805,13 @@ public partial class MainWindow: Gtk.Window
     }
 
 	/// <summary>
-	/// Throws if the trial count text is not an integer.
+	/// Throws if the trial count text is not an integer. Does nothing while a training runs.
 	/// </summary>
 	protected void OnBtnStartTrainClicked (object sender, EventArgs e)
 	{
+		if(trainThread.IsAlive)
+			return;
+		
 		txtNumTrials.IsEditable = false;
 		
 		numTrials = int.Parse(txtNumTrials.Text);
@@ -840,10 +843,14 @@ public partial class MainWindow: Gtk.Window
 	}
 	
 	/// <summary>
-	/// Ticks use the world built when the simulation tab was selected.
+	/// Ticks use the world built when the simulation tab was selected. Does nothing while a training
+	/// runs, since both would move the robot and use the agent.
 	/// </summary>
 	protected void OnBtnStartSimClicked (object sender, EventArgs e)
 	{
+		if(trainThread.IsAlive)
+			return;
+		
 		isTrainning = false;
 		
 		timer.Start();

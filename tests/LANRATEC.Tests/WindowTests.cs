@@ -35,7 +35,8 @@ namespace LANRATEC.Tests
 			window.Destroy ();
 		}
 
-		// Each of the 20 epoch lines counts exactly the 10 trials; a second Start after a finished run trains again.
+		// Each of the 20 epoch lines counts exactly the 10 trials, and Start clicked again during the run starts no
+		// second training; a second Start after a finished run trains again.
 		[Fact]
 		public void StartTrainsTwentyEpochsEachTime ()
 		{
@@ -43,6 +44,7 @@ namespace LANRATEC.Tests
 			Gui.Field<Entry> (window, "txtNumTrials").Text = "10";
 
 			for (int run = 0; run < 2; run++) {
+				Gui.Field<Button> (window, "btnStartTrain").Click ();
 				Gui.Field<Button> (window, "btnStartTrain").Click ();
 				Assert.Equal ("Trainning Andy...", Gui.Text (window, "txtOut"));
 				Assert.True (Gui.Pump (() => Gui.Text (window, "txtOut").StartsWith ("Epoca 20/20"), 20000));
@@ -86,8 +88,15 @@ namespace LANRATEC.Tests
 		{
 			MainWindow window = Gui.NewWindow ();
 			Notebook tabs = Gui.Field<Notebook> (window, "notebook1");
+			Gui.Field<Button> (window, "btnStartTrain").Click ();
 			tabs.CurrentPage = 1;
 			int[,] world = Gui.Field<int[,]> (window, "worldMatrix");
+
+			// Start does nothing while a training runs.
+			Gui.Field<Button> (window, "btnStartSim").Click ();
+			Assert.False (Gui.Pump (() => Gui.Text (window, "txtSimResult").Length > 0, 1500));
+			Gui.Field<Button> (window, "btnStopTrain").Click ();
+			Assert.True (Gui.Field<Thread> (window, "trainThread").Join (5000));
 			int[] cells = world.Cast<int> ().ToArray ();
 
 			for (int i = 0; i < 15; i++)
