@@ -1,4 +1,4 @@
-// Support class that the GUI designer's code in MainWindow.2.cs calls.
+// Support class that the GUI designer's code in gtk-gui/MainWindow.cs calls.
 
 namespace Stetic
 {
