@@ -165,7 +165,7 @@ public partial class MainWindow: Gtk.Window
 		}
 		
 		// System.Timers.Timer raises Elapsed on a thread-pool thread, so all widget updates from
-		// Simutale go through Application.Invoke.
+		// Simulate go through Application.Invoke.
 		timer = new System.Timers.Timer(timerInterval);
 		
 		timer.Elapsed += OnTimerTick;
@@ -552,7 +552,7 @@ public partial class MainWindow: Gtk.Window
 	//Evento de dar TICK quando em modo de simulacao
 	private void OnTimerTick(object source, ElapsedEventArgs e)
 	{
-		Simutale ();
+		Simulate ();
 	}
 	
 	/// <summary>
@@ -626,7 +626,7 @@ public partial class MainWindow: Gtk.Window
 	/// <summary>
 	/// One simulation step: new dirt every 4 ticks, new fire every 8, then sense, act and draw.
 	/// </summary>
-	private void Simutale()
+	private void Simulate()
 	{
 		numTotalTicks++;
 		numTicksDirt++;

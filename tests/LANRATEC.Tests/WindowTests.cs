@@ -117,7 +117,7 @@ namespace LANRATEC.Tests
 					world [x, y] = world [x, y] == 0 ? 3 : world [x, y];
 			typeof (MainWindow).GetField ("numTicksDirt", BindingFlags.NonPublic | BindingFlags.Instance).SetValue (window, 3);
 			typeof (MainWindow).GetField ("numTicksFire", BindingFlags.NonPublic | BindingFlags.Instance).SetValue (window, 7);
-			Thread tick = new Thread (() => typeof (MainWindow).GetMethod ("Simutale", BindingFlags.NonPublic | BindingFlags.Instance).Invoke (window, null)) { IsBackground = true };
+			Thread tick = new Thread (() => typeof (MainWindow).GetMethod ("Simulate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke (window, null)) { IsBackground = true };
 			tick.Start ();
 			Assert.True (tick.Join (5000));
 
