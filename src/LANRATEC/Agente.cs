@@ -81,7 +81,7 @@ namespace LANRATEC
 
 			// The agent name "Andy" is reused by ResetAgent after Die, so a new agent with the
 			// same name is built each time.
-			Andy = World.NewAgent ( (IComparable)"Andy" );
+			Andy = World.NewAgent ( "Andy" );
 
 			SetupAgent ( );
 		}
@@ -225,7 +225,7 @@ namespace LANRATEC
 
 			Console.WriteLine ( "\nAndy is Dead" );
 
-			Andy = World.NewAgent ( (IComparable) "Andy" );
+			Andy = World.NewAgent ( "Andy" );
 			
 			SetupAgent ( );
 		}
