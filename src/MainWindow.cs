@@ -142,7 +142,7 @@ public partial class MainWindow: Gtk.Window
 		{
 			for(uint j=0;j<3;++j)
 			{
-				worldMatrixTrain[i,j] = 0;
+				worldMatrixTrain[i,j] = (int)Elements.Empty;
 				worldImagesMatrixTrain[i,j] = new Gtk.Image();
 				worldImagesMatrixTrain[i,j].Pixbuf = iconList[(int)Elements.Empty];
 				table1.Attach(worldImagesMatrixTrain[i,j],i,i+1,j,j+1);
@@ -155,8 +155,8 @@ public partial class MainWindow: Gtk.Window
 		{
 			for(uint j=0;j<worldHeight;++j)
 			{
-				worldMatrix[i,j] = 0;
-				pastWorldMatrix[i,j] = 0;
+				worldMatrix[i,j] = (int)Elements.Empty;
+				pastWorldMatrix[i,j] = (int)Elements.Empty;
 				worldImagesMatrix[i,j] = new Gtk.Image();
 				worldImagesMatrix[i,j].Pixbuf = iconList[(int)Elements.Empty];
 				table2.Attach(worldImagesMatrix[i,j],i,i+1,j,j+1);
@@ -200,7 +200,7 @@ public partial class MainWindow: Gtk.Window
 		{
 			for(int j=0;j<worldHeight;++j)
 			{
-				worldMatrix[i,j] = 0;
+				worldMatrix[i,j] = (int)Elements.Empty;
 			}
 		}
 		
@@ -431,11 +431,11 @@ public partial class MainWindow: Gtk.Window
 		   (dest.X < (worldWidth - 1)) &&
 		   (dest.Y > 0) &&
 		   (dest.Y < (worldHeight - 1)) && 
-		   worldMatrix[dest.X,dest.Y] == 0 )
+		   worldMatrix[dest.X,dest.Y] == (int)Elements.Empty )
 		{
 			int e = worldMatrix[origin.X,origin.Y];
 			
-			worldMatrix[origin.X,origin.Y] = 0;
+			worldMatrix[origin.X,origin.Y] = (int)Elements.Empty;
 			worldMatrix[dest.X,dest.Y] = e;			
 		}
 	}
@@ -482,16 +482,16 @@ public partial class MainWindow: Gtk.Window
 			{
 				// Priority is fire, then dirt, then wall. Only the first match in index order is
 				// kept, and the other seven readings are set to empty.
-				if(sensorInfo[i] == 2)//see some fire
+				if(sensorInfo[i] == (int)Elements.Fire)//see some fire
 				{
 					//remove all others
 					for(int j=0;j<8;++j)
 					{
-						sensorInfo[j] = 0; //empty
+						sensorInfo[j] = (int)Elements.Empty; //empty
 					}
 					
 					//store this information
-					sensorInfo[i] = 2;
+					sensorInfo[i] = (int)Elements.Fire;
 					
 					store = true;
 					
@@ -505,16 +505,16 @@ public partial class MainWindow: Gtk.Window
 				//test if there is dirt near
 				for(int i=0;i<8;++i)
 				{
-					if(sensorInfo[i] == 1)//see some dirt
+					if(sensorInfo[i] == (int)Elements.Dirt)//see some dirt
 					{
 						//remove all others
 						for(int j=0;j<8;++j)
 						{
-							sensorInfo[j] = 0; //empty
+							sensorInfo[j] = (int)Elements.Empty; //empty
 						}
 						
 						//store this information
-						sensorInfo[i] = 1;
+						sensorInfo[i] = (int)Elements.Dirt;
 						
 						store = true;
 						
@@ -527,16 +527,16 @@ public partial class MainWindow: Gtk.Window
 					//test if there is an obstacle near
 					for(int i=0;i<8;++i)
 					{
-						if(sensorInfo[i] == 3)//see some obstacle
+						if(sensorInfo[i] == (int)Elements.Wall)//see some obstacle
 						{
 							//remove all others
 							for(int j=0;j<8;++j)
 							{
-								sensorInfo[j] = 0; //empty
+								sensorInfo[j] = (int)Elements.Empty; //empty
 							}
 							
 							//store this information
-							sensorInfo[i] = 3;
+							sensorInfo[i] = (int)Elements.Wall;
 							
 							store = true;
 							
@@ -577,18 +577,18 @@ public partial class MainWindow: Gtk.Window
 				{
 					for(uint l = 0; l < 3; l++)
 					{
-						worldMatrixTrain[val1,val2] = 0;
+						worldMatrixTrain[val1,val2] = (int)Elements.Empty;
 					}
 				}
 			
 				//Andy position
-				worldMatrixTrain[1,1] = 4;
+				worldMatrixTrain[1,1] = (int)Elements.Robot;
 				
 				do
 				{
 					val1 = r.Next(0,3);
 					val2 = r.Next(0,3);
-				}while(worldMatrixTrain[val1,val2] !=0);	
+				}while(worldMatrixTrain[val1,val2] != (int)Elements.Empty);	
 				
 				// The upper bound is exclusive, so Robot (4) is never placed; 0 leaves the cell
 				// empty.

@@ -140,7 +140,7 @@ namespace LANRATEC
 			//inicia as variaveis
 			posi = 0;
 			// Reset here so that ResetAgent also starts a fresh count and fresh trial state.
-			val = 0;
+			val = ( int ) Elements.Empty;
 			aux = "";
 			action = "";
 			CorrectCounter = 0;
@@ -246,7 +246,7 @@ namespace LANRATEC
 		{
 			string toTextView = "";
 
-			val = 0;
+			val = (int) Elements.Empty;
 			// Starts at cell 1, so an all-empty ring expects a move to cell 1.
 			posi = 1;
 
